@@ -73,8 +73,8 @@ namespace QueuedMessages
 
             // start child thread
 
-            QueuedMsgDemo dum = new QueuedMsgDemo();
-            Thread t = new Thread(dum.ThreadProc);
+            QueuedMsgDemo demo = new QueuedMsgDemo();
+            Thread t = new Thread(demo.ThreadProc);
             t.Start();
 
             // send fifty messages to child thread and then an "end" sentinel
@@ -83,11 +83,11 @@ namespace QueuedMessages
             {
                 msg = "message #" + i.ToString() ;
                 Console.Write("\n  Sending {0},", msg);
-                dum.enQ(msg);
+                demo.enQ(msg);
                 Thread.Sleep(50);
             }
 
-            dum.enQ("end");
+            demo.enQ("end");
 
             // Join blocks until ThreadProc returns, so the state printed next is Stopped.
             t.Join();  // wait for worker thread to terminate
