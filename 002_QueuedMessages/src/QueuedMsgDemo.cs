@@ -32,8 +32,7 @@ namespace QueuedMessages
     string deQ()
     {
       // Synchronized locks this instance, so enQ and deQ never run together.
-      string msg = (string)threadQ.Dequeue();
-      return msg;
+      return (string)threadQ.Dequeue();
     }
 
     // thread procedure used by child thread
